@@ -1,0 +1,12 @@
+using MongoDB.Driver;
+
+namespace Jaltevel.WebAPI.Data
+{
+    public interface IMongoDBContext
+    {
+        /// <summary>
+        /// The id argument is the collection name.
+        /// </summary>
+        IMongoCollection<Request> GetCollection<Request>(string id);
+    }
+}

@@ -1,0 +1,39 @@
+using Jaltevel.WebAPI.Host.Extensions;
+using Jaltevel.WebAPI.Host.Hubs;
+
+namespace Jaltevel.WebAPI.Host;
+/// <summary>
+/// Entry point: registers data, API services and model validation, then builds the app, wires
+/// middleware and maps both SignalR hubs.
+/// </summary>
+class Program
+{
+    private static void Main (string[] args)
+    {
+        var builder = WebApplication.CreateBuilder(args);
+        
+        WebAppBuilder.ConfigureData(builder, builder.Configuration);
+
+        IServiceCollection services = builder.Services;
+        
+        ApiConfiguration.ConfigureServices(services);
+        
+        ModelValidationMIddlewareConfiguration.ConfigureValidationMiddleware(builder);
+        
+        var app = builder.Build();
+        
+        app.UseCors("ClientPermission");
+        
+        app.MapControllers();
+        
+        app.UseAuthentication();
+
+        app.UseAuthorization();
+
+        app.SetupData();
+        // Each hub is reached on its own path; clients must use these exact routes.
+        app.MapHub<ChatHub>("/chatHub");
+        app.MapHub<ConnectionHub>("/statusHub");
+        app.Run();
+    }
+}
