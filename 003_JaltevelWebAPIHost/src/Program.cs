@@ -1,5 +1,6 @@
 using Jaltevel.WebAPI.Host.Extensions;
 using Jaltevel.WebAPI.Host.Hubs;
+using Jaltevel.WebAPI.Host.Middlewares;
 
 namespace Jaltevel.WebAPI.Host;
 /// <summary>
@@ -22,6 +23,8 @@ class Program
         
         var app = builder.Build();
         
+        app.UseMiddleware<ExceptionHandlingMiddleware>();
+
         app.UseCors("ClientPermission");
         
         app.MapControllers();

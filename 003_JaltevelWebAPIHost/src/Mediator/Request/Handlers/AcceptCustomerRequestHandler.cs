@@ -27,12 +27,12 @@ public class AcceptCustomerRequestHandler:IRequestHandler<AcceptCustomerRequestC
             throw new NotFoundException("Room are not found");
         }
 
-        // The customer is added before the request is checked, so a missing request throws 404
-        // after the room has already changed.
-        await _roomRepository.AddCustomerToRoom(room, request.CustomerId);
-
+        // The request is checked before the customer is added, so a missing request throws 404
+        // and leaves the room as it was.
         var req = await _requestRepository.FindRequestAsync(request.CustomerId, request.RoomId);
         if (req == null) throw new NotFoundException("Request are not found");
+        await _roomRepository.AddCustomerToRoom(room, request.CustomerId);
+
         await _requestRepository.RemoveAsync(req.Id);
         return req.Id;
 

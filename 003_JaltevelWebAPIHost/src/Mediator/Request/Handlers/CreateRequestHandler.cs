@@ -22,7 +22,8 @@ public class CreateRequestHandler : IRequestHandler<CreateRequestCommand,Data.En
 
     public async Task<Data.Entities.Request> Handle(CreateRequestCommand request, CancellationToken cancellationToken)
     {
-        var createdRequest = _mapper.Map<Data.Entities.Request>(request.Request);
+        if (request.Dto == null) throw new BadHttpRequestException("The join request is missing");
+        var createdRequest = _mapper.Map<Data.Entities.Request>(request.Dto);
         await _requestService.CreateAsync(createdRequest);
 
         return createdRequest;

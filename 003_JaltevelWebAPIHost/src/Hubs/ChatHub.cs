@@ -1,0 +1,7 @@
+using Microsoft.AspNetCore.SignalR;
+
+namespace Jaltevel.WebAPI.Host.Hubs;
+
+public class ChatHub : Hub<IChatClient>
+{
+}

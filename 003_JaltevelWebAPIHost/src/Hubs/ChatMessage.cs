@@ -1,0 +1,5 @@
+namespace Jaltevel.WebAPI.Host.Hubs;
+
+public class ChatMessage
+{
+}
