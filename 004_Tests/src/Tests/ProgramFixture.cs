@@ -1,0 +1,78 @@
+using System.Diagnostics;
+using System.Net;
+using System.Net.Http.Headers;
+using System.Net.Http.Json;
+using System.Net.Sockets;
+using System.Security.Claims;
+using System.Text;
+using Jaltevel.WebAPI.Data.Entities;
+using Jaltevel.WebAPI.Host;
+using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.IdentityModel.JsonWebTokens;
+using Microsoft.IdentityModel.Tokens;
+
+namespace Tests;
+
+/// <summary>
+/// Starts the MongoDB stand-in on a free port and the program against it, once for all tests.
+/// </summary>
+[SetUpFixture]
+public class ProgramFixture
+{
+    internal static WebApplicationFactory<Program> Factory;
+    private static Process _mongo;
+
+    [OneTimeSetUp]
+    public void Start()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        var root = new DirectoryInfo(AppContext.BaseDirectory);
+        while (!File.Exists(Path.Combine(root.FullName, "stubs", "mongo", "server.js"))) root = root.Parent;
+        _mongo = Process.Start(new ProcessStartInfo("node", $"stubs/mongo/server.js {port}")
+            { WorkingDirectory = root.FullName, RedirectStandardOutput = true });
+        _mongo.StandardOutput.ReadLine(); // it writes a line once it listens
+        Environment.SetEnvironmentVariable("WebApiDB__ConnectionString", $"mongodb://127.0.0.1:{port}");
+        Factory = new WebApplicationFactory<Program>();
+    }
+
+    [OneTimeTearDown]
+    public void Stop()
+    {
+        Factory.Dispose();
+        _mongo.Kill();
+    }
+
+    internal static string Token(string userName, string role)
+    {
+        var settings = Factory.Services.GetRequiredService<IConfiguration>().GetSection("JwtSettings");
+        return new JsonWebTokenHandler().CreateToken(new SecurityTokenDescriptor
+        {
+            Issuer = settings["validIssuer"],
+            Audience = settings["validAudience"],
+            Claims = new Dictionary<string, object> { [ClaimTypes.Name] = userName, [ClaimTypes.Role] = role },
+            SigningCredentials = new SigningCredentials(
+                new SymmetricSecurityKey(Encoding.UTF8.GetBytes(settings["jwtSecret"])), SecurityAlgorithms.HmacSha256)
+        });
+    }
+
+    internal static HttpClient Client(string role)
+    {
+        var client = Factory.CreateClient();
+        client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", Token("tester", role));
+        return client;
+    }
+
+    internal static async Task<Room> CreateRoom(Room room)
+    {
+        var response = await Client("Support").PostAsJsonAsync("/v1/Room", room);
+        return await response.Content.ReadFromJsonAsync<Room>();
+    }
+
+    internal static Task<List<Room>> SupportRooms(string supportId) =>
+        Client("Support").GetFromJsonAsync<List<Room>>($"/v1/Room/support-rooms?supportId={supportId}");
+}
