@@ -2,4 +2,6 @@ namespace Jaltevel.WebAPI.Host.Hubs;
 
 public class TypingMessage
 {
+    public string RoomId { get; set; } = "";
+    public string? Username { get; set; }
 }

@@ -7,7 +7,10 @@ using System.Security.Claims;
 using System.Text;
 using Jaltevel.WebAPI.Data.Entities;
 using Jaltevel.WebAPI.Host;
+using Microsoft.AspNetCore.Http.Connections;
+using Microsoft.AspNetCore.Identity;
 using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.IdentityModel.JsonWebTokens;
@@ -75,4 +78,44 @@ public class ProgramFixture
 
     internal static Task<List<Room>> SupportRooms(string supportId) =>
         Client("Support").GetFromJsonAsync<List<Room>>($"/v1/Room/support-rooms?supportId={supportId}");
+
+    internal static async Task<Customer> CreateUser()
+    {
+        using var scope = Factory.Services.CreateScope();
+        var user = new Customer { UserName = "user" + Guid.NewGuid().ToString("N") };
+        await scope.ServiceProvider.GetRequiredService<UserManager<Customer>>().CreateAsync(user);
+        return user;
+    }
+
+    internal static async Task<Customer> FindUser(Guid id)
+    {
+        using var scope = Factory.Services.CreateScope();
+        return await scope.ServiceProvider.GetRequiredService<UserManager<Customer>>().FindByIdAsync(id.ToString());
+    }
+
+    /// <summary>
+    /// A started hub connection over long polling on the test server.
+    /// </summary>
+    internal static async Task<HubConnection> Connect(string pathAndQuery)
+    {
+        var connection = new HubConnectionBuilder()
+            .WithUrl(new Uri(Factory.Server.BaseAddress, pathAndQuery), options =>
+            {
+                options.Transports = HttpTransportType.LongPolling;
+                options.HttpMessageHandlerFactory = _ => Factory.Server.CreateHandler();
+            })
+            .Build();
+        await connection.StartAsync();
+        return connection;
+    }
+
+    /// <summary>
+    /// The first call of the hub method, as a task; the time limit only keeps a broken run from hanging.
+    /// </summary>
+    internal static Task<T> Next<T>(HubConnection connection, string method)
+    {
+        var received = new TaskCompletionSource<T>(TaskCreationOptions.RunContinuationsAsynchronously);
+        connection.On<T>(method, value => received.TrySetResult(value));
+        return received.Task.WaitAsync(TimeSpan.FromSeconds(30));
+    }
 }

@@ -11,5 +11,6 @@ namespace Jaltevel.WebAPI.Business.Interfaces
         Task<List<Room>> GetRoomsWhichSupportCreated(string supportId);
         Task AddCustomerToRoom(Room room, string customerId);
         Task LeaveChatRoom(Room room, CustomerDTO customer);
+        Task AddMessageToRoom(Room room, Message message);
     }
 }

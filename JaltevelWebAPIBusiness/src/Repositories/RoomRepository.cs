@@ -21,5 +21,8 @@ namespace Jaltevel.WebAPI.Business.Repositories
 
         public Task LeaveChatRoom(Room room, CustomerDTO customer) =>
             Collection.UpdateOneAsync(x => x.Id == room.Id, Builders<Room>.Update.Pull(x => x.Customers, customer));
+
+        public Task AddMessageToRoom(Room room, Message message) =>
+            Collection.UpdateOneAsync(x => x.Id == room.Id, Builders<Room>.Update.Push(x => x.Messages, message));
     }
 }

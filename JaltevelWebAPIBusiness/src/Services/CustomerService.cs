@@ -24,5 +24,18 @@ namespace Jaltevel.WebAPI.Business.Services
             await _userManager.UpdateAsync(user);
             return true;
         }
+
+        /// <summary>
+        /// Raises the user's unread count for the room by one.
+        /// </summary>
+        public async Task AddNotification(string userId, string roomId)
+        {
+            var user = await _userManager.FindByIdAsync(userId);
+            if (user == null) return;
+            var notification = user.Notifications.FirstOrDefault(n => n.RoomId == roomId);
+            if (notification == null) user.Notifications.Add(new Notification { RoomId = roomId, Count = 1 });
+            else notification.Count++;
+            await _userManager.UpdateAsync(user);
+        }
     }
 }
