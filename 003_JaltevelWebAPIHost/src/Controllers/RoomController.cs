@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Threading.Tasks;
+using Jaltevel.WebAPI.Business.Services;
 using Jaltevel.WebAPI.Data.Entities;
 using Jaltevel.WebAPI.Host.Mediator.Rooms.Commands;
 using Jaltevel.WebAPI.Host.Mediator.Rooms.Queries;
@@ -26,6 +27,9 @@ namespace Jaltevel.WebAPI.Host.Controllers
         [HttpGet("rooms-with-filtered-messages")]
         public async Task<ActionResult<List<Room>>> GetAllRoomsWithFilteredMessages(string customerId)
         {
+            // A customer reads only their own messages; support staff may pass any customer's id.
+            var caller = await HttpContext.RequestServices.GetRequiredService<AuthorizationService>().GetByUserName(User.Identity!.Name!);
+            if (!User.IsInRole("Support") && caller?.Id.ToString() != customerId) return Forbid();
             List<Room> rooms = await _mediator.Send(new GetAllRoomsWithFilteredMessagesQuery(customerId));
             return rooms;
 

@@ -63,10 +63,10 @@ public class ProgramFixture
         });
     }
 
-    internal static HttpClient Client(string role)
+    internal static HttpClient Client(string role, string userName = "tester")
     {
         var client = Factory.CreateClient();
-        client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", Token("tester", role));
+        client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", Token(userName, role));
         return client;
     }
 

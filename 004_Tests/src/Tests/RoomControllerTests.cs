@@ -1,3 +1,4 @@
+using System.Net;
 using System.Net.Http.Json;
 using FluentAssertions;
 using Jaltevel.WebAPI.Data.Entities;
@@ -34,7 +35,8 @@ public class RoomControllerTests
     [Test]
     public async Task GetAllRoomsWithFilteredMessages_KeepsMessagesFromTheCustomersJoinTimeOn()
     {
-        var customerId = Guid.NewGuid().ToString();
+        var customer = await ProgramFixture.CreateUser();
+        var customerId = customer.Id.ToString();
         var joined = new DateTime(2026, 1, 1, 10, 0, 0, DateTimeKind.Utc);
         Message At(string content, int seconds) => new() { Content = content, CreatedAtUtc = joined.AddSeconds(seconds) };
         var room = await ProgramFixture.CreateRoom(new Room
@@ -45,10 +47,12 @@ public class RoomControllerTests
         });
         var other = await ProgramFixture.CreateRoom(new Room { Name = "Not joined", Messages = { At("after", 1) } });
 
-        var rooms = await ProgramFixture.Client("Customer")
-            .GetFromJsonAsync<List<Room>>($"/v1/Room/rooms-with-filtered-messages?customerId={customerId}");
+        var client = ProgramFixture.Client("Customer", customer.UserName);
+        var rooms = await client.GetFromJsonAsync<List<Room>>($"/v1/Room/rooms-with-filtered-messages?customerId={customerId}");
 
         rooms.Single(r => r.Id == room.Id).Messages.Select(m => m.Content).Should().Equal("at", "after");
         rooms.Single(r => r.Id == other.Id).Messages.Should().BeEmpty();
+        (await client.GetAsync($"/v1/Room/rooms-with-filtered-messages?customerId={Guid.NewGuid()}"))
+            .StatusCode.Should().Be(HttpStatusCode.Forbidden);
     }
 }
