@@ -1,6 +1,6 @@
 // Stand-in for the sign-in service, which no part holds: the program checks tokens but issues none.
 // Adds the user to the "Customer" collection when missing, then prints the user's id and a JWT
-// signed with the program's JwtSettings (read from 003_JaltevelWebAPIHost/appsettings.json).
+// signed with the program's JwtSettings (read from Jaltevel.WebAPI.Host/appsettings.json).
 // Usage: dotnet run --project stubs/SignIn -- <userName> <Customer|Support>
 using System.Security.Claims;
 using System.Text;
