@@ -7,6 +7,6 @@ namespace Jaltevel.WebAPI.Data
         /// <summary>
         /// The id argument is the collection name.
         /// </summary>
-        IMongoCollection<Request> GetCollection<Request>(string id);
+        IMongoCollection<TDocument> GetCollection<TDocument>(string id);
     }
 }

@@ -25,12 +25,11 @@ namespace Jaltevel.WebAPI.Data
         }
         
         /// <summary>
-        /// Request here is a generic type parameter that shadows the entity Request; any document
-        /// type can be requested by collection name.
+        /// Any document type can be requested by collection name (the id argument).
         /// </summary>
-        public IMongoCollection<Request> GetCollection<Request>(string id)
+        public IMongoCollection<TDocument> GetCollection<TDocument>(string id)
         {
-            return _db.GetCollection<Request>(id);
+            return _db.GetCollection<TDocument>(id);
         }
     }
 }
