@@ -19,7 +19,7 @@ class Program
         
         ApiConfiguration.ConfigureServices(services);
         
-        ModelValidationMIddlewareConfiguration.ConfigureValidationMiddleware(builder);
+        ModelValidationMiddlewareConfiguration.ConfigureValidationMiddleware(builder);
         
         var app = builder.Build();
         

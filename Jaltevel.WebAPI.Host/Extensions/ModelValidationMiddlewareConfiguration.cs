@@ -3,7 +3,7 @@ using Microsoft.AspNetCore.Mvc;
 
 namespace Jaltevel.WebAPI.Host.Extensions;
 
-public static class ModelValidationMIddlewareConfiguration
+public static class ModelValidationMiddlewareConfiguration
 {
     /// <summary>
     /// Controllers with ModelValidationMiddleware as a filter; the automatic 400 of [ApiController]
