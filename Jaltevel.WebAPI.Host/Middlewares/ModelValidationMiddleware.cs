@@ -29,7 +29,7 @@ public class ModelValidationMiddleware : IActionFilter
         
         var responseObj = new ErrorDetails()
         {
-            StatusCode = 400,
+            StatusCode = StatusCodes.Status400BadRequest,
             Message = msg
         };
 
