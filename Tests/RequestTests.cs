@@ -53,9 +53,6 @@ public class RequestTests
         var requestDto = new RequestCreateDTO {  Title = "Test Task" };
         var command = new CreateRequestCommand(requestDto);
 
-        // The mapped entity is not used by the assertions below.
-        var request = _mapper.Map<Request>(command.Dto);
-
         _requestRepositoryMock.Setup(x => x.CreateAsync(It.IsAny<Request>()))
             .Returns(Task.CompletedTask);
 
